@@ -1,0 +1,53 @@
+using UnityEngine;
+using TMPro;
+
+public class ScoreManager : MonoBehaviour
+{
+    public static ScoreManager Instance;
+    public int score = 0;
+    public TextMeshProUGUI scoreTMP;
+
+    void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    void Start()
+    {
+        // The JSON save is copied into PlayerPrefs first, so the file value wins over any older
+        // PlayerPrefs value.
+        PlayerPrefs.SetInt("SORT_TRASH__SCORE", ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE"));
+        score = PlayerPrefs.GetInt("SORT_TRASH__SCORE", 0);
+        UpdateScoreDisplay();
+    }
+
+    public void AddPoint()
+    {
+        score++;
+        PlayerPrefs.SetInt("SORT_TRASH__SCORE", score);
+        UpdateScoreDisplay();
+    }
+
+    public void RemovePoint()
+    {
+        // Penalties are not written to PlayerPrefs, so only the last gain is saved; score may go
+        // below zero.
+        score--;
+        UpdateScoreDisplay();
+    }
+
+    void UpdateScoreDisplay()
+    {
+        if (scoreTMP != null)
+        {
+            scoreTMP.text = "Score: " + score;
+        }
+    }
+}
