@@ -37,9 +37,10 @@ public class ScoreManager : MonoBehaviour
 
     public void RemovePoint()
     {
-        // Penalties are not written to PlayerPrefs, so only the last gain is saved; score may go
+        // Written to PlayerPrefs like a gain, so the saved score is the one shown; score may go
         // below zero.
         score--;
+        PlayerPrefs.SetInt("SORT_TRASH__SCORE", score);
         UpdateScoreDisplay();
     }
 

@@ -182,14 +182,16 @@ public class GameTests
     }
 
     [Fact]
-    public void SortScoreStartsFromTheSaveAndPlayerPrefsFollowTheScoreShown()
+    public void SortScoreStartsFromTheSaveAndMenuSavesTheScoreShownAfterAGainAndAPenalty()
     {
         Saved("SORT_TRASH__SCORE", 3);
         ScoreManager manager = SortScene();
         Assert.Equal("Score: 3", manager.scoreTMP.text);
         Drop(Item("Can"), "Can");
-        Assert.Equal("Score: 4", manager.scoreTMP.text);
-        Assert.Equal(4, PlayerPrefs.GetInt("SORT_TRASH__SCORE"));
+        Drop(Item("Glass"), "Bottle");
+        Assert.Equal("Score: 3", manager.scoreTMP.text);
+        new GameObject().AddComponent<Scripts>().Menu();
+        Assert.Equal(3, ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE"));
     }
 
     [Fact]
