@@ -147,8 +147,7 @@ public class GameTests
         Input.mousePosition = new Vector3(2, 3, 0);
         Host.Frame();
         Assert.Equal(new Vector3(2, 3, 0), item.transform.position);
-        item.SendMessage("OnTriggerEnter2D", Thing("Can", trigger: true));
-        item.SendMessage("OnMouseUp");
+        Drop(item, "Can");
         Assert.True(item == null);
         Assert.Equal("Score: 1", manager.scoreTMP.text);
     }
