@@ -23,9 +23,9 @@ public class SlideMover : MonoBehaviour
 
     void Start()
     {
-        PlayerPrefs.SetInt("DEL_THE_G__SCORE", ScoreSaver.LoadScoreFromJson("DEL_THE_G__SCORE"));
-        // The JSON save is copied into PlayerPrefs first so this level continues from the saved
-        // score.
+        PlayerPrefs.SetInt("DEL_THE_G__SCORE", PlayerPrefs.GetInt("DEL_THE_G__SCORE", ScoreSaver.LoadScoreFromJson("DEL_THE_G__SCORE")));
+        // The JSON save is copied into PlayerPrefs only when they hold no score, so this level
+        // continues from the saved score and a point kept there after a quit is not lost.
         score = PlayerPrefs.GetInt("DEL_THE_G__SCORE");
         UpdateScoreText();
     }

@@ -227,6 +227,8 @@ public class GameTests
         Assert.True(huge.gameObject == null);
         Assert.Equal("Score: 3", player.scoreText.text);
         Assert.Equal(0.8, noise.AmplitudeGain, 3);
+        // Entered again without an exit, as after a quit: the point kept in PlayerPrefs stays.
+        Assert.Equal("Score: 3", Player().scoreText.text);
     }
 
     [Theory]
