@@ -21,9 +21,9 @@ public class ScoreManager : MonoBehaviour
 
     void Start()
     {
-        // The JSON save is copied into PlayerPrefs first, so the file value wins over any older
-        // PlayerPrefs value.
-        PlayerPrefs.SetInt("SORT_TRASH__SCORE", ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE"));
+        // The JSON save is copied into PlayerPrefs only when they hold no score, so a point kept
+        // there after a quit is not lost.
+        PlayerPrefs.SetInt("SORT_TRASH__SCORE", PlayerPrefs.GetInt("SORT_TRASH__SCORE", ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE")));
         score = PlayerPrefs.GetInt("SORT_TRASH__SCORE", 0);
         UpdateScoreDisplay();
     }

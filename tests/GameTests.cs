@@ -141,6 +141,7 @@ public class GameTests
     [Fact]
     public void ItemFollowsTheMouseAndScoresInItsOwnBin()
     {
+        Saved("SORT_TRASH__SCORE", 0);
         ScoreManager manager = SortScene();
         GameObject item = Item("Can");
         item.SendMessage("OnMouseDown");
@@ -187,6 +188,8 @@ public class GameTests
         ScoreManager manager = SortScene();
         Assert.Equal("Score: 3", manager.scoreTMP.text);
         Drop(Item("Can"), "Can");
+        // Entered again without Menu, as after a quit: the point kept in PlayerPrefs stays.
+        Assert.Equal("Score: 4", (manager = SortScene()).scoreTMP.text);
         Drop(Item("Glass"), "Bottle");
         Assert.Equal("Score: 3", manager.scoreTMP.text);
         new GameObject().AddComponent<Scripts>().Menu();
