@@ -25,7 +25,7 @@ public class ObjectBehavior : MonoBehaviour
     {
         if (isDragging)
         {
-            Vector2 mousePos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             transform.position = mousePos;
         }
         else if (isSliding)
