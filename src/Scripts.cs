@@ -8,8 +8,8 @@ public class Scripts : MonoBehaviour
 {
     void Start()
     {
-        print("Del the G score: " + ScoreSaver.LoadScoreFromJson("DEL_THE_G__SCORE").ToString());
-        print("sort the trash score: " + ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE").ToString());
+        print("Del the G score: " + ScoreSaver.LoadScoreFromJson("DEL_THE_G__SCORE"));
+        print("sort the trash score: " + ScoreSaver.LoadScoreFromJson("SORT_TRASH__SCORE"));
     }
 
     public void Game_1()
